@@ -48,23 +48,28 @@ namespace Microsoft.SharePoint
             return value == null ? null : value.ToString();
         }
 
-        // A custom property is kept in the definition as the text of a Property element that has
-        // its name.
         public object GetCustomProperty(string propertyName)
         {
-            XmlNode property = definition.SelectSingleNode("Property[@Name='" + propertyName + "']");
+            XmlElement property = CustomProperty(propertyName);
             return property == null ? null : property.InnerText;
         }
 
         public void SetCustomProperty(string propertyName, object propertyValue)
         {
-            XmlElement property = (XmlElement)definition.SelectSingleNode("Property[@Name='" + propertyName + "']");
+            XmlElement property = CustomProperty(propertyName);
             if (property == null)
             {
                 property = (XmlElement)definition.AppendChild(definition.OwnerDocument.CreateElement("Property"));
                 property.SetAttribute("Name", propertyName);
             }
             property.InnerText = Convert.ToString(propertyValue);
+        }
+
+        // A custom property is kept in the definition as the text of a Property element that has
+        // its name.
+        private XmlElement CustomProperty(string propertyName)
+        {
+            return (XmlElement)definition.SelectSingleNode("Property[@Name='" + propertyName + "']");
         }
     }
 }
