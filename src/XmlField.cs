@@ -47,9 +47,10 @@ namespace XmlFieldType
             StringReader reader = new StringReader(field.RenderXml);
             XmlReader xmlReader = XmlReader.Create(reader);
             myXslTrans.Load(xmlReader);
-            // The stored item value is parsed again with external resolution off; an empty or
-            // malformed value throws here.
-            XPathNavigator nav = this.field.GetFieldXml(this.ItemFieldValue.ToString()).CreateNavigator();
+            // The stored item value is parsed again with external resolution off; an item with no
+            // value is given as an empty document, and a malformed value throws here.
+            string value = "" + this.ItemFieldValue;
+            XPathNavigator nav = (value == String.Empty ? new XmlDocument() : this.field.GetFieldXml(value)).CreateNavigator();
             XsltArgumentList argList = new XsltArgumentList();
             // The mode is passed as the ControlMode parameter so a single stylesheet can branch on
             // it.

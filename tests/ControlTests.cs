@@ -68,6 +68,8 @@ namespace XmlFieldType.Tests
                 + "<xsl:output method='html'/><xsl:param name='ControlMode'/><xsl:template match='/'><xsl:call-template name='Display'/></xsl:template>"
                 + "<xsl:template name='Display'><b><xsl:value-of select='concat($ControlMode, \": \", book)'/></b></xsl:template></xsl:stylesheet>]]></Property></Field>");
             Assert.Equal("<b>Display: Emma</b>", Render(Control<XmlField>(field, SPControlMode.Display, "<book>Emma</book>")).Trim());
+            Assert.Equal("<b>Display: </b>", Render(Control<XmlField>(field, SPControlMode.Display, null)).Trim());
+            Assert.Equal("<b>Display: </b>", Render(Control<XmlField>(field, SPControlMode.Display, "")).Trim());
             Assert.Contains("value=\"&lt;book>Emma&lt;/book>\"", Render(Control<XmlField>(field, SPControlMode.Edit, "<book>Emma</book>")));
             field = Field<SPFieldXml>("<Field Name='F'/>");
             Assert.Contains("value=\"&lt;book>Emma&lt;/book>\"", Render(Control<XmlField>(field, SPControlMode.Display, "<book>Emma</book>")));
