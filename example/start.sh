@@ -3,6 +3,7 @@
 # nginx serves /_layouts/ and hands the pages to Mono's ASP.NET FastCGI server.
 set -e
 cd "$(dirname "$0")/.."
+apt-get update
 DEBIAN_FRONTEND=noninteractive apt-get install -y mono-runtime libmono-system-web4.0-cil mono-fastcgi-server4 nginx
 npm ci
 dotnet build src -o example/bin

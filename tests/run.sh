@@ -3,6 +3,7 @@
 # Mono, then the browser test in the example list form, which this starts and stops.
 set -e
 cd "$(dirname "$0")/.."
+apt-get update
 DEBIAN_FRONTEND=noninteractive apt-get install -y chromium
 setsid example/start.sh > example/start.log 2>&1 &
 trap "kill -- -$!" EXIT
