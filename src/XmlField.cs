@@ -31,7 +31,7 @@ namespace XmlFieldType
             {
                 base.Render(output);
             }
-            else if (IsTranformTemplateDefined(this.ControlMode.ToString()))
+            else if (IsTransformTemplateDefined(this.ControlMode.ToString()))
             {
                 RenderUsingXslt(output);
             }
@@ -58,7 +58,7 @@ namespace XmlFieldType
             myXslTrans.Transform(nav, argList, output);
         }
 
-        private bool IsTranformTemplateDefined(string controlMode)
+        private bool IsTransformTemplateDefined(string controlMode)
         {
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(this.field.RenderXml);
