@@ -129,11 +129,11 @@ namespace XmlFieldType
                 else if (Value != null && Value.ToString().Length > 0)
                 {
                     // Check that the textbox doesn't contain invalid Xml.
-                    XmlDocument validationSchemaDoc = new XmlDocument();
-                    validationSchemaDoc.XmlResolver = null;
+                    XmlDocument valueDoc = new XmlDocument();
+                    valueDoc.XmlResolver = null;
                     try
                     {
-                        validationSchemaDoc.LoadXml(Value.ToString());
+                        valueDoc.LoadXml(Value.ToString());
                         // Well-formedness is the only check on the client; schema checks happen in
                         // the field type when the value is saved.
                         this.IsValid = true;

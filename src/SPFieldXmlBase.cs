@@ -36,9 +36,9 @@ namespace XmlFieldType
             {
                 // The field's own definition XML is parsed so a Default element can supply the
                 // starting value.
-                XmlDocument validationSchemaDoc = new XmlDocument();
-                validationSchemaDoc.LoadXml(base.SchemaXml);
-                XmlNode defaultNode = validationSchemaDoc.SelectSingleNode("Field/Default");
+                XmlDocument definitionDoc = new XmlDocument();
+                definitionDoc.LoadXml(base.SchemaXml);
+                XmlNode defaultNode = definitionDoc.SelectSingleNode("Field/Default");
                 if (defaultNode != null)
                 {
                     // InnerXml keeps any markup inside Default; with no Default element the field
@@ -64,13 +64,13 @@ namespace XmlFieldType
 
             if (value != null && (string)value != String.Empty)
             {
-                XmlDocument validationSchemaDoc = new XmlDocument();
+                XmlDocument valueDoc = new XmlDocument();
                 // A null resolver stops the parser from fetching external entities or DTDs while
                 // loading user input.
-                validationSchemaDoc.XmlResolver = null;
+                valueDoc.XmlResolver = null;
                 try
                 {
-                    validationSchemaDoc.LoadXml(value.ToString());
+                    valueDoc.LoadXml(value.ToString());
                 }
                 catch (XmlException xmlEx)
                 {
